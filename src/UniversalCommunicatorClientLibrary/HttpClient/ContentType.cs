@@ -1,0 +1,7 @@
+namespace Clients.General.HttpClient
+{
+    public enum ContentType
+    {
+        Json
+    }
+}

@@ -1,0 +1,7 @@
+namespace Clients.General.HttpClient.Models
+{
+    public class Response<T>
+    {
+        public T Body { get; set; }
+    }
+}
