@@ -166,7 +166,8 @@ namespace UniversalCommunicatorClientLibrary.Tests
         [Fact]
         public void GatewayNotAnswering_JobsFailAndSaleWithExceptionGivesTheError()
         {
-            var client = Client($"http://127.0.0.1:{FreePort()}/uzpos/");
+            var port = FreePort();
+            var client = Client($"http://127.0.0.1:{port}/uzpos/");
 
             Assert.False(client.CheckStatus());
             Assert.False(client.OpenZReport());
@@ -175,7 +176,7 @@ namespace UniversalCommunicatorClientLibrary.Tests
             Assert.Null(client.GetVersion());
             var result = client.SaleWithException(Sale(1700000, 0));
             Assert.Null(result.Item1);
-            Assert.Contains("400", result.Item2);
+            Assert.Contains($"127.0.0.1:{port}", result.Item2);
         }
 
         [Fact]

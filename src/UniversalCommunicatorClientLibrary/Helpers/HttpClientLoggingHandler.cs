@@ -43,12 +43,7 @@ namespace UniversalCommunicatorClientLibrary.Helpers
             catch (Exception ex)
             {
                 _logger?.Information(ex, _templateRequestString, request.ToString(), MaskToken(request.Content?.ReadAsStringAsync().Result));
-                return new HttpResponseMessage()
-                {
-                    StatusCode = HttpStatusCode.BadRequest,
-                    Content = new StringContent(_templateResponseString, Encoding.UTF8, "application/json"),
-                    RequestMessage = request
-                };
+                throw;
             }
         }
     }
