@@ -1,9 +1,7 @@
 using Newtonsoft.Json;
 using Serilog;
 using System;
-using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
