@@ -249,10 +249,9 @@ namespace UniversalCommunicatorClientLibrary
         {
             try
             {
-                var method = "setCashNumber";
                 var request = new Request()
                               {
-                                  Method = method,
+                                  Method = "setCashNumber",
                                   Token = _setting.Token
                               };
 
@@ -283,10 +282,9 @@ namespace UniversalCommunicatorClientLibrary
         {
             try
             {
-                var method = "checkStatus";
                 var request = new Request()
                               {
-                                  Method = method,
+                                  Method = "checkStatus",
                                   Token = _setting.Token
                               };
 
@@ -323,10 +321,9 @@ namespace UniversalCommunicatorClientLibrary
         {
             try
             {
-                var method = "getVersion";
                 var request = new Request()
                               {
-                                  Method = method,
+                                  Method = "getVersion",
                                   Token = _setting.Token
                               };
 
